@@ -46,12 +46,16 @@ namespace EqualityEx
                 return !y.HasValue;
             }
 
-            return _create<T?>(_equals);
+            int _get_hash_code(T? x) { return x.HasValue ? eqc.GetHashCode(key_selector(x.Value)) : 0; }
+
+            return create<T?>(_equals, _get_hash_code);
         }
 
         public static IEqualityComparer<T?> create_nullable<T>(Func<T, T, bool> equals) where T : struct
         {
-            return new AnonymousEqualityComparer<T?>(nullable_equals<T>);
+            bool _equals(T? x, T? y) { return x.HasValue ? y.HasValue && equals(x.Value, y.Value) : !y.HasValue; }
+
+            return _create<T?>(_equals);
         }
 
         private static IEqualityComparer<T> _create<T>(Func<T, T, bool> equals)

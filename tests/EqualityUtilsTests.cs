@@ -35,6 +35,20 @@ namespace EqualityEx.Tests
         }
 
         [Fact]
+        public void create_nullable_compares_by_key_or_equals_with_null_equal_only_to_null()
+        {
+            var by_key = EqualityUtils.create_nullable<int, int>(x => x % 10);
+            var by_equals = EqualityUtils.create_nullable<int>((a, b) => a % 10 == b % 10);
+
+            Assert.Equal(new int?[] { 1, null, 2 }, new int?[] { 1, 11, null, 2, null, 21 }.Distinct(by_key));
+            Assert.True(by_equals.Equals(1, 11));
+            Assert.False(by_equals.Equals(1, 12));
+            Assert.False(by_equals.Equals(1, null));
+            Assert.False(by_key.Equals(null, 1));
+            Assert.True(by_equals.Equals(null, null));
+        }
+
+        [Fact]
         public void to_non_generic_serves_a_hashtable_and_rejects_other_types()
         {
             var comparer = EqualityUtils.to_non_generic<string>(StringComparer.OrdinalIgnoreCase);
