@@ -195,7 +195,7 @@ namespace EqualityEx
             private readonly Func<T, int> _get_hash_code;
 
             public AnonymousEqualityComparer(Func<T, T, bool> equals)
-                    : this(equals, t => t.GetHashCode()) { }
+                    : this(equals, t => 0) { }
 
             public AnonymousEqualityComparer(Func<T, T, bool> equals, Func<T, int> get_hash_code)
             {

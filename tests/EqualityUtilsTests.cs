@@ -41,6 +41,7 @@ namespace EqualityEx.Tests
             var by_equals = EqualityUtils.create_nullable<int>((a, b) => a % 10 == b % 10);
 
             Assert.Equal(new int?[] { 1, null, 2 }, new int?[] { 1, 11, null, 2, null, 21 }.Distinct(by_key));
+            Assert.Equal(new int?[] { 1, null }, new int?[] { 1, 11, null, 21 }.Distinct(by_equals));
             Assert.True(by_equals.Equals(1, 11));
             Assert.False(by_equals.Equals(1, 12));
             Assert.False(by_equals.Equals(1, null));
